@@ -83,6 +83,7 @@ public partial class RMScript : RandomMap
         int movingCampAttackTriggerID = -1;
         int spawnTriggerID = -1;
         int spawnLocationArmyID = -1;
+        int loopAttackTriggerID = -1;
 
         // Setup armies.
         int deployArmyID = nPredefinedArmyID;
@@ -129,7 +130,7 @@ public partial class RMScript : RandomMap
         {
             if (bForceArmy)
             {
-                CreateTrigger(prefixCampName + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
+                loopAttackTriggerID = CreateTrigger(prefixCampName + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
                 TriggerCondition_Timer(19.0f);
                 TriggerEffect_ArmyMove(playerID, deployArmyID, strTargetLoc, strAddDefaultTargets);
             }
@@ -138,7 +139,7 @@ public partial class RMScript : RandomMap
             movingCampAttackTriggerID = CreateTrigger(prefixCampName + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
 
             // Add the move to the effects.
-            TriggerEffect_ArmyMove(playerID, deployArmyID, strTargetLoc, strAddDefaultTargets);
+            TriggerEffect_ArmyMove(playerID, deployArmyID, strTargetLoc, strAddDefaultTargets, loopAttackTriggerID);
         }
 
         // Create the spawn trigger.
@@ -159,7 +160,7 @@ public partial class RMScript : RandomMap
         // Deploy if the maintain count demands more units
         if (MaintainCount > 0)
         {
-            TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<=", MaintainCount);
+            TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<", MaintainCount);
         }
 
         // Check for player defeat

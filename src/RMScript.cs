@@ -204,7 +204,7 @@ public partial class RMScript : RandomMap {
             areaTeam.SetQuest(true);
             areaTeam.Build();
 
-            SetQuestTargetPlaceAtCenter("Player" + k, true);
+            SetQuestTargetPlaceAtCenter("Player" + (playerCount - 1), true);
         }
     }
 
