@@ -17,31 +17,32 @@ public class Class
 public abstract class Constraint
 {
     public string Name;
+    public float Distance;
+
+    protected Constraint(string name, float distance)
+    {
+        Name = name;
+        Distance = distance;
+    }
 }
 
 public class EdgeDistanceConstraint : Constraint
 {
     public Area Area;
-    public float Distance;
 
-    public EdgeDistanceConstraint(string name, Area area, float distance)
+    public EdgeDistanceConstraint(string name, Area area, float distance) : base(name, distance)
     {
-        Name = name;
         Area = area;
-        Distance = distance;
     }
 }
 
 public class ClassDistanceConstraint : Constraint
 {
     public Class Class;
-    public float Distance;
 
-    public ClassDistanceConstraint(string name, Class cls, float distance)
+    public ClassDistanceConstraint(string name, Class cls, float distance) : base(name, distance)
     {
-        Name = name;
         Class = cls;
-        Distance = distance;
     }
 }
 

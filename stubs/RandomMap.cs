@@ -53,7 +53,7 @@ public abstract class RandomMap
     public bool IsPlayerSpectator(int player) => scenario.Players[player - 1] == "spectator";
 
     // The start spots: the players in their order on a circle round the map's centre.
-    public void GetPlayerLocation(int player, out float x, out float z)
+    internal void GetPlayerLocation(int player, out float x, out float z)
     {
         double angle = 2.0 * Math.PI * (player - 1) / scenario.Players.Count;
         x = 0.5f + 0.35f * (float)Math.Cos(angle);
