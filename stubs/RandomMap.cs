@@ -158,10 +158,9 @@ public abstract class RandomMap
             Areas[a.Name] = new Area(a.Name) { X = a.X, Z = a.Z };
     }
 
-    internal int AddUnit(int defID, int player, string proto, float x, float z)
+    internal void AddUnit(int defID, int player, string proto, float x, float z)
     {
         Units.Add(new Unit { ID = Units.Count, DefID = defID, Player = player, Proto = proto, X = XFractionToMeters(x), Z = ZFractionToMeters(z) });
-        return Units.Count - 1;
     }
 }
 
