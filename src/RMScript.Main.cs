@@ -170,7 +170,7 @@ public partial class RMScript : RandomMap
         }
 
         // Check for max army size.
-        TriggerCondition_PlayerPopulation(playerID, "<", 180);
+        TriggerCondition_PlayerPopulation(playerID, "<", m_MaxPopAllowed);
 
         // Check for complete quest var condition.
         TriggerCondition_QuestVarCheck("ATTACK_COMPLETE", "==", 0);
@@ -310,7 +310,7 @@ public partial class RMScript : RandomMap
         }
 
         // Check for max army size.
-        TriggerCondition_PlayerPopulation(playerID, "<", 180);
+        TriggerCondition_PlayerPopulation(playerID, "<", m_MaxPopAllowed);
 
         // Check for complete quest var condition.
         TriggerCondition_QuestVarCheck("ATTACK_COMPLETE", "==", 0);
