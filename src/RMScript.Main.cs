@@ -70,7 +70,7 @@ public partial class RMScript : RandomMap
 
     private int Core_MakeCampInArea(int playerID, string strFactoryUnit, string strDeployUnit, float nStartDelay, float nSpawnInterval, string strTargetLoc, bool bForceArmy, Class cSpawnerClass, Area spawnArea, float nEdgeDist, float nClassDist, string strCampGrouping, float offsetX, float offsetZ, bool bRotate, string strReqQuestVar, int MaintainCount, int nPredefinedArmyID)
     {
-        if ((object)spawnArea == null || string.IsNullOrEmpty(strFactoryUnit))
+        if (spawnArea == null || string.IsNullOrEmpty(strFactoryUnit))
         {
             return -1;
         }
@@ -354,7 +354,7 @@ public partial class RMScript : RandomMap
 
         // Determine which .scx file path we're dealing with.
         string strScenarioName = VariableGet("scenarioFile", "");
-        if ((String.IsNullOrEmpty(strScenarioName)))
+        if (String.IsNullOrEmpty(strScenarioName))
         {
             SetStatusText("Failed to load. Invalid scenarioFile.", 1.0f);
             return;
