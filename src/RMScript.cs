@@ -79,11 +79,6 @@ public partial class RMScript : RandomMap {
             if (externObjTeam < 0)
                 continue;
             
-            int externObjTeamArea = externObjTeam;
-
-            if(externObjTeamArea < 0)
-                continue;
-            
             string externObjData = ExternObjGetData(e);
 
             if(externObjData == "")
@@ -127,9 +122,9 @@ public partial class RMScript : RandomMap {
                         // Centred objects go on the area's location; others are scattered inside
                         // the area.
                         if(internalForceToMapLocationCenter == true)
-                            externObjProto.PlaceAtAreaLoc(externObjTeamArea, externArea, externObjProtoCount);
+                            externObjProto.PlaceAtAreaLoc(externObjTeam, externArea, externObjProtoCount);
                         else
-                            externObjProto.PlaceInArea(externObjTeamArea, externArea, externObjProtoCount);
+                            externObjProto.PlaceInArea(externObjTeam, externArea, externObjProtoCount);
                     }
                 }
             } else if(externObjType == "group") {
@@ -156,9 +151,9 @@ public partial class RMScript : RandomMap {
                     }
                     
                     if(internalForceToMapLocationCenter == true)
-                        externObjGroup.PlaceAtAreaLoc(externObjTeamArea, externArea, externObjProtoCount);
+                        externObjGroup.PlaceAtAreaLoc(externObjTeam, externArea, externObjProtoCount);
                     else
-                        externObjGroup.PlaceInArea(externObjTeamArea, externArea, externObjProtoCount);                        
+                        externObjGroup.PlaceInArea(externObjTeam, externArea, externObjProtoCount);                        
                 }
             }
         }
